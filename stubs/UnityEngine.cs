@@ -109,12 +109,13 @@ namespace UnityEngine
 		// Gravity moves each body; one falling through a trigger's height enters it.
 		public static void Simulate(float a_step)
 		{
+			GameObject[] triggers = Object.Scene.Where(o => o.GetComponent<Collider>()?.isTrigger == true).ToArray();
 			foreach (GameObject body in Object.Scene.ToArray().Where(o => o.rigidbody != null))
 			{
 				float from_y = body.transform.position.y;
 				body.rigidbody.velocity.y -= 9.81f * a_step;
 				body.transform.position += a_step * body.rigidbody.velocity;
-				foreach (GameObject trigger in Object.Scene.Where(o => o.GetComponent<Collider>()?.isTrigger == true).ToArray())
+				foreach (GameObject trigger in triggers)
 				{
 					float y = trigger.transform.position.y;
 					if (from_y > y && body.transform.position.y <= y)
