@@ -9,8 +9,8 @@ public class GameLogic : MonoBehaviour
 	public const int GS_TITLE = 0;
 	public const int GS_GAMEPLAY = 1;
 	public const int GS_GAMEOVER = 2;
-	private const int GRID_A_COUNT = 16;
-	private const float GRID_A_SIZE = 1.0f / GRID_A_COUNT;
+	private const int GRID_COUNT = 16;
+	private const float CELL_SIZE = 1.0f / GRID_COUNT;
 	
 	private const string AD_UNIT_ID = "YOUR_ADMOB_AD_UNIT_ID";
 	private const string INTERSTITIAL_ID = "YOUR_ADMOB_AD_UNIT_ID";
@@ -55,8 +55,8 @@ public class GameLogic : MonoBehaviour
 		// The atlas is a 16x16 grid addressed from the top-left, while UV coordinates start at the
 		// bottom, so the row is flipped: a cell at y=0 with height 4 maps to v = (16-4-0)/16 =
 		// 0.75.
-		Rect uvs = new Rect(GRID_A_SIZE * a_x, GRID_A_SIZE * (GRID_A_COUNT - a_height - a_y),
-			GRID_A_SIZE * a_width, GRID_A_SIZE * a_height);
+		Rect uvs = new Rect(CELL_SIZE * a_x, CELL_SIZE * (GRID_COUNT - a_height - a_y),
+			CELL_SIZE * a_width, CELL_SIZE * a_height);
 		
 		GUIUtility.RotateAroundPivot(a_angle, a_position.center);
 		GUI.DrawTextureWithTexCoords(a_position, GUIAtlas, uvs);
@@ -68,8 +68,8 @@ public class GameLogic : MonoBehaviour
 	public bool ShowImageButton(Rect a_position,
 		int a_x, int a_y, int a_width, int a_height)
 	{
-		Rect uvs = new Rect(GRID_A_SIZE * a_x, GRID_A_SIZE * (GRID_A_COUNT - a_height - a_y),
-			GRID_A_SIZE * a_width, GRID_A_SIZE * a_height);
+		Rect uvs = new Rect(CELL_SIZE * a_x, CELL_SIZE * (GRID_COUNT - a_height - a_y),
+			CELL_SIZE * a_width, CELL_SIZE * a_height);
 
 		GUI.DrawTextureWithTexCoords(a_position, GUIAtlas, uvs);
 		// An empty GUIStyle gives an invisible button, so only the atlas image drawn above is seen
