@@ -87,33 +87,33 @@ public class GameLogic : MonoBehaviour
 		GUI.skin.font = MainFont;
 		// Half the screen size is the layout unit; most rects are sized from the half-width so
 		// proportions follow the screen width.
-		float real_width = 0.5f * Screen.width;
-		float real_height = 0.5f * Screen.height;
+		float half_width = 0.5f * Screen.width;
+		float half_height = 0.5f * Screen.height;
 		
 		switch (game_state)
 		{
 		case GS_TITLE:
 		{
-			DrawTexture(new Rect(0.1f * real_width, 0.0f * real_width, 1.6f * real_width, 0.8f * real_width),
+			DrawTexture(new Rect(0.1f * half_width, 0.0f * half_width, 1.6f * half_width, 0.8f * half_width),
 				0, 0, 8, 4, 7.0f * Mathf.Sin(0.7f * Time.time));
-			DrawTexture(new Rect(0.3f * real_width, 0.0f * real_width + 0.6f * real_width, 1.6f * real_width, 0.8f * real_width),
+			DrawTexture(new Rect(0.3f * half_width, 0.0f * half_width + 0.6f * half_width, 1.6f * half_width, 0.8f * half_width),
 				8, 0, 8, 4, 7.0f * Mathf.Cos(0.7f * Time.time));
 			if (ShowImageButton(
-					new Rect(real_width - 0.6f * real_width, real_screen_height - 1.3f * real_width, 1.2f * real_width, 0.4f * real_width),
+					new Rect(half_width - 0.6f * half_width, real_screen_height - 1.3f * half_width, 1.2f * half_width, 0.4f * half_width),
 					0, 4, 6, 2))
 			{
 				easy_game = true;
 				SetGameState(GS_GAMEPLAY);
 			}
 			else if (ShowImageButton(
-					new Rect(real_width - 0.6f * real_width, real_screen_height - 0.9f * real_width, 1.2f * real_width, 0.4f * real_width),
+					new Rect(half_width - 0.6f * half_width, real_screen_height - 0.9f * half_width, 1.2f * half_width, 0.4f * half_width),
 					6, 4, 6, 2))
 			{
 				easy_game = false;
 				SetGameState(GS_GAMEPLAY);
 			}
 			else if (ShowImageButton(
-					new Rect(real_width - 0.6f * real_width, real_screen_height - 0.5f * real_width, 1.2f * real_width, 0.4f * real_width),
+					new Rect(half_width - 0.6f * half_width, real_screen_height - 0.5f * half_width, 1.2f * half_width, 0.4f * half_width),
 					0, 8, 6, 2))
 			{
 				Application.Quit();
@@ -122,38 +122,38 @@ public class GameLogic : MonoBehaviour
 		}
 		case GS_GAMEPLAY:
 		{
-			DrawTexture(new Rect(0.0f, 0.0f * real_height, real_width, 0.33f * real_width),
+			DrawTexture(new Rect(0.0f, 0.0f * half_height, half_width, 0.33f * half_width),
 				6, 8, 6, 2, 0.0f);
-			DrawTexture(new Rect(real_width, 0.0f * real_height, real_width, 0.33f * real_width),
+			DrawTexture(new Rect(half_width, 0.0f * half_height, half_width, 0.33f * half_width),
 				6, 10, 6, 2, 0.0f);
 			
-			float font_size = 0.32f * real_width * 0.5f;
+			float font_size = 0.32f * half_width * 0.5f;
 			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 			GUI.skin.label.fontSize = (int)font_size;
 			GUI.contentColor = Color.white;
-			GUI.Label(new Rect(0.12f * real_width, 0.1f * real_width, real_width, font_size),
+			GUI.Label(new Rect(0.12f * half_width, 0.1f * half_width, half_width, font_size),
 				string.Empty + (int)time);
-			GUI.Label(new Rect(real_width + 0.12f * real_width, 0.09f * real_width, real_width, font_size),
+			GUI.Label(new Rect(half_width + 0.12f * half_width, 0.09f * half_width, half_width, font_size),
 				string.Empty + (int)real_time);
 			break;
 		}
 		case GS_GAMEOVER:
 		{
-			float rate = real_width + 0.3f * real_width * Mathf.Sin(3.5f * Time.time);
-			if (ShowImageButton(new Rect(real_width - 0.9f * rate, real_height - 0.4f * rate, 1.8f * rate, 0.8f * rate),
+			float rate = half_width + 0.3f * half_width * Mathf.Sin(3.5f * Time.time);
+			if (ShowImageButton(new Rect(half_width - 0.9f * rate, half_height - 0.4f * rate, 1.8f * rate, 0.8f * rate),
 				0, 12, 9, 4))
 			{
 				SetGameState(GS_TITLE);
 			}
 			
-			DrawTexture(new Rect(real_width, 0.0f * real_height, real_width, 0.33f * real_width),
+			DrawTexture(new Rect(half_width, 0.0f * half_height, half_width, 0.33f * half_width),
 				6, 10, 6, 2, 0.0f);
 			
-			float font_size = 0.32f * real_width * 0.5f;
+			float font_size = 0.32f * half_width * 0.5f;
 			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 			GUI.skin.label.fontSize = (int)font_size;
 			GUI.contentColor = Color.white;
-			GUI.Label(new Rect(real_width + 0.12f * real_width, 0.09f * real_width, real_width, font_size),
+			GUI.Label(new Rect(half_width + 0.12f * half_width, 0.09f * half_width, half_width, font_size),
 				string.Empty + (int)real_time);
 			break;
 		}
@@ -161,7 +161,7 @@ public class GameLogic : MonoBehaviour
 		
 		// The music toggle is drawn on every screen; its atlas column is 12 while music is on and
 		// 14 while it is off.
-		if (ShowImageButton(new Rect(Screen.width - 0.2f * real_width, real_screen_height - 0.2f * real_width, 0.2f * real_width, 0.2f * real_width),
+		if (ShowImageButton(new Rect(Screen.width - 0.2f * half_width, real_screen_height - 0.2f * half_width, 0.2f * half_width, 0.2f * half_width),
 			14 - (music_on ? 2 : 0), 4, 2, 2))
 		{
 			music_on = !music_on;
